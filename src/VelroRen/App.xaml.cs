@@ -6,10 +6,7 @@ using System.Windows.Threading;
 using ObreRen;
 using ObreRen.Constant.UI;
 using ObreRen.Utils;
-using WindowsFormsApplication;
-using static ObreRen.WindowFindHelper;
 using ObreRen.Constant;
-using Windows.UI.Input;
 using System.Windows.Interop;
 using System.Net.NetworkInformation;
 using System.Drawing.Printing;
@@ -56,7 +53,7 @@ namespace VelroRen
 
         public static string ShortcutKeyability = "com.meldaria.mouse_button";
 
-        public static TccpLibConstant.SCREEN_ORIENTATION SCREEN_ORIENTATION = TccpLibConstant.SCREEN_ORIENTATION.PORTRAIT;
+        public static TccpLibConstant.SCREEN_ORIENTATION SCREEN_ORIENTATION = TccpLibConstant.SCREEN_ORIENTATION.SCREEN_ORIENTATION_PORTRAIT;
 
         public static string APP_START_TIME = DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
 

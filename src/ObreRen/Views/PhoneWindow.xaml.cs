@@ -162,6 +162,7 @@ namespace ObreRen.Views
         private void PhoneWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             Log.D("PhoneWindow_SizeChanged");
+            currentWindowState = WindowState;
             bool mouseLeftPressed = PhoneWindowWinApi.CheckKey(PhoneWindowWinApi.VirtualKeyCodes.LeftButton);
             Log.DTccp($"mouseLeftPressed leftPress:{mouseLeftPressed}");
             if (mouseLeftPressed && IsSizedRealChanged(e))

@@ -38,9 +38,9 @@ namespace VelroRen.Module
             return _tccpLib;
         }
 
-        public IntPtr SetupPreview(String streamNetAddr, int nWidth, int nHeight, int nFrequency, int nChannels, int nBitsPerSample, IntPtr pParent)
+        public IntPtr SetupPreview(String url, int _width, int _height, int sample_rate, int channels, int bits_per_sample, IntPtr _windowHandle)
         {
-            return _tccpLib.SetupPreviewProxy(streamNetAddr, nWidth, nHeight, nFrequency, nChannels, nBitsPerSample, pParent);
+            return _tccpLib.SetupPreviewProxy(url, _width, _height, sample_rate, channels, bits_per_sample, _windowHandle);
         }
 
         public void SendPreviewMessage(IntPtr lpHandle, uint dwMsg, IntPtr lpParam)

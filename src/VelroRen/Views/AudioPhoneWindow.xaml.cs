@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using ObreRen;
 using ObreRen.Utils;
 using VelroRen.Module;
-using VelroRen.Module.TCCP.Controllers;
 using VelroRen.Module.TCCP.Models.Local;
 using VelroRen.Utils;
-using VelroRen.ViewModels.Messages;
 
 namespace VelroRen.Views
 {

@@ -11,11 +11,8 @@ using System.Windows.Media.Imaging;
 using System.Windows.Interop;
 using ObreRen.Constant.UI;
 using ObreRen.Utils;
-using VelroRen.Helper.Websocket;
 using System.Threading;
-using VelroRen.Helper;
 using VelroRen.Module;
-using VelroRen.Module.DragDrop;
 using VelroRen.Module.TCCP.Models.Local;
 
 namespace VelroRen.Views

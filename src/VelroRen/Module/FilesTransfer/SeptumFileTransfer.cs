@@ -9,7 +9,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using SL.Extentions;
 using SL.FilesTransfer;
 using SL.Views;
 using ObreRen.Utils;

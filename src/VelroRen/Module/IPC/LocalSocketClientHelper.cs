@@ -19,9 +19,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media.Effects;
 using ObreRen.Constant;
-using ObreRen.Helper;
 using ObreRen.Module.TCCP.Models;
-using ObreRen.Module.TCCP.OperationMode;
 using ObreRen.Utils;
 using VelroRen.Module.TCCP.FileTransfer;
 

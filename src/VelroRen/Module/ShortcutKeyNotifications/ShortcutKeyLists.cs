@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using Tecno.Helper;
+using ObreRen.Utils;
 
 namespace VelroRen.Module.ShortcutKeyNotifications
 {

@@ -3,16 +3,12 @@ using System.Windows.Controls;
 using ObreRen.Utils;
 using ObreRen.Constant.UI;
 using CommonLib;
-using VelroRen.Common;
 using GalaSoft.MvvmLight.Messaging;
-using ObreRen.Manager;
 using Size = System.Windows.Size;
 using ObreRen.Constant;
-using static ObreRen.Constant.UtilConstant;
 using System.Windows.Shell;
 using System.Drawing;
 using System.Windows.Interop;
-using Util = ObreRen.Utils.Util;
 
 namespace VelroRen.PlayGround.xp
 {
@@ -36,7 +32,7 @@ namespace VelroRen.PlayGround.xp
         {
             if (this.WindowState == WindowState.Maximized)
             {
-                fullScreenToolbar = new VelroRen.Views.FullScreenToolbar(true, null);
+                fullScreenToolbar = new VelroRen.Views.FullScreenToolbar(true, new ObreRen.ViewModel.PhoneWindowViewModel());
                 fullScreenToolbar.Owner = this;
                 fullScreenToolbar.Show();
 
