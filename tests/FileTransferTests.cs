@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SL.FilesTransfer;
+using VelroRen.Module;
+using VelroRen.Module.TCCP.FileTransfer;
+using VelroRen.Module.TCCP.Models.Local;
+using Xunit;
+
+namespace VelroRen.Tests
+{
+    /// <summary>
+    /// Jobs 4 and 5: files moved between this PC and the phone through the TCCP stand-in.
+    /// </summary>
+    public class FileTransferTests : IDisposable
+    {
+        private readonly TestFolder folder = new TestFolder();
+
+        public void Dispose()
+        {
+            folder.Dispose();
+        }
+
+        [Fact]
+        public void FilesDroppedOnThePhoneWindowArriveOnThePhone()
+        {
+            string first = folder.Write("pc/report.txt", "report");
+            string second = folder.Write("pc/notes.txt", "notes");
+
+            FileTransferInHelper.Instance.TransferStart(new[] { first, second }, 0);
+
+            TestFolder.WaitFor(() => File.Exists(Path.Combine(folder.Phone, "notes.txt")));
+            Assert.Equal("report", File.ReadAllText(Path.Combine(folder.Phone, "report.txt")));
+            Assert.Equal("notes", File.ReadAllText(Path.Combine(folder.Phone, "notes.txt")));
+        }
+
+        [Fact]
+        public void FilesDraggedOutOfThePhoneDownloadOneAfterAnotherUnderFreeNames()
+        {
+            string photo = folder.Write("phone/photo.jpg", "photo");
+            string memo = folder.Write("phone/memo.txt", "memo");
+            string target = folder.Dir("explorer") + "/";
+            File.WriteAllText(target + "photo.jpg", "older photo");
+            List<string> arrived = new List<string>();
+            TccpLibCallbackHelper.OnReceiveSingleSuccessCallbackEvent record = (path, type) => arrived.Add(path);
+            TccpLibCallbackHelper.Instance.OnReceiveSingleSuccessCallback += record;
+            try
+            {
+                FileTransferDispatcher.Instance.Init();
+                FileTransferOutHelper.Instance.TransferStart(new List<DragEventModel.DragEvent>
+                {
+                    new DragEventModel.DragEvent(5, "jpg", "photo.jpg", null, 0, photo, "1"),
+                    new DragEventModel.DragEvent(4, "txt", "to do/memo.txt", null, 0, memo, "2"),
+                }, "com.example.files", target);
+
+                TestFolder.WaitFor(() => arrived.Count == 2);
+            }
+            finally
+            {
+                TccpLibCallbackHelper.Instance.OnReceiveSingleSuccessCallback -= record;
+            }
+            Assert.Equal(new[] { target + "photo(1).jpg", target + "to do_memo.txt" }, arrived);
+            Assert.Equal("photo", File.ReadAllText(target + "photo(1).jpg"));
+            Assert.Equal("older photo", File.ReadAllText(target + "photo.jpg"));
+            Assert.Equal("memo", File.ReadAllText(target + "to do_memo.txt"));
+        }
+    }
+}
