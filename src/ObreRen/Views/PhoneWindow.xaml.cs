@@ -746,6 +746,18 @@ namespace ObreRen.Views
             }
         }
 
+        private void NavButton_Click(object sender, RoutedEventArgs e)
+        {
+            PhoneWindowConstant.KEY_CODE keyCode = sender == PhoneHome ? PhoneWindowConstant.KEY_CODE.HOME
+                : sender == PhoneBack ? PhoneWindowConstant.KEY_CODE.BACK : PhoneWindowConstant.KEY_CODE.APP_SWITCH;
+            Messenger.Default.Send(keyCode, "key_event");
+        }
+
+        private void WindowTop_Click(object sender, RoutedEventArgs e)
+        {
+            Messenger.Default.Send(string.Empty, "window_top");
+        }
+
         private void ToggleWindowTop(string msg)
         {
             Topmost = !Topmost;
