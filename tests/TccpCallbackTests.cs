@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using ObreRen.Constant;
@@ -19,6 +20,39 @@ namespace VelroRen.Tests
         public void Dispose()
         {
             folder.Dispose();
+        }
+
+        [Fact]
+        public void TheSessionAnswersReachTheirEventsInOrder()
+        {
+            List<string> events = new List<string>();
+            TccpLibCallbackHelper helper = TccpLibCallbackHelper.Instance;
+            TccpLibCallbackHelper.OnTccpConnectSuccessCallbackEvent connected = () => events.Add("connected");
+            TccpLibCallbackHelper.OnVideoPreviewCallbackEvent video = (port, eventPort, width, height, type, rotation, extra, navMode) => events.Add($"video {port} {width}x{height} {navMode}");
+            TccpLibCallbackHelper.OnAudioPlayCallbackEvent audio = port => events.Add($"audio {port}");
+            TccpLibCallbackHelper.SetOnStopPlayCallbackCallbackEvent stopped = port => events.Add($"stopped {port}");
+            TccpLibCallbackHelper.OnTearDownCallbackEvent tornDown = () => events.Add("torn down");
+            helper.OnTccpConnectSuccessCallback += connected;
+            helper.OnVideoPreviewCallback += video;
+            helper.OnAudioPlayCallback += audio;
+            helper.OnStopPlayCallbackCallbackEven += stopped;
+            helper.OnTearDownCallback += tornDown;
+            try
+            {
+                TccpLibHelper.Instance.Connect("127.0.0.1", 9452);
+                TccpLibHelper.Instance.OpenMainScreen();
+                TccpLibHelper.Instance.NotifyStreamClosed(9453);
+                TccpLibHelper.Instance.TearDown();
+            }
+            finally
+            {
+                helper.OnTccpConnectSuccessCallback -= connected;
+                helper.OnVideoPreviewCallback -= video;
+                helper.OnAudioPlayCallback -= audio;
+                helper.OnStopPlayCallbackCallbackEven -= stopped;
+                helper.OnTearDownCallback -= tornDown;
+            }
+            Assert.Equal(new[] { "connected", "video 9453 1080x2400 EMBBED", "audio 9454", "video 9453 1080x2400 EMBBED", "stopped 9453", "torn down" }, events);
         }
 
         [Fact]
@@ -49,12 +83,12 @@ namespace VelroRen.Tests
                 TccpLibHelper.Instance.OpenAP();
                 Assert.Same(opened.Task, await Task.WhenAny(opened.Task, Task.Delay(10000)));
                 ulong address = (await BluetoothAdapter.GetDefaultAsync()).BluetoothAddress;
-                Assert.Equal(Tuple.Create(BitConverter.ToString(BluetoothUtil.GetBluetoothAddressInByte(address)), TccpLibConstant.OPEN_AP_STATE.SUCCESS), opened.Task.Result);
+                Assert.Equal(Tuple.Create(BitConverter.ToString(BluetoothUtil.GetBluetoothAddressInByte(address)), TccpLibConstant.OPEN_AP_STATE.SUCCESS), await opened.Task);
 
                 opened = new TaskCompletionSource<Tuple<string, TccpLibConstant.OPEN_AP_STATE>>();
                 TccpLibHelper.Instance.CloseAP();
                 TccpLibHelper.Instance.QueryApInfo();
-                Assert.Equal(TccpLibConstant.OPEN_AP_STATE.FAILED, opened.Task.Result.Item2);
+                Assert.Equal(TccpLibConstant.OPEN_AP_STATE.FAILED, (await opened.Task).Item2);
             }
             finally
             {
