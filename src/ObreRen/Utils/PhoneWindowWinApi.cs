@@ -19,7 +19,6 @@ namespace ObreRen.Utils
 
         public enum DWM_WINDOW_CORNER_PREFERENCE
         {
-            DWMWCP_DEFAULT = 0,
             DWMWCP_DONOTROUND = 1
         }
 
