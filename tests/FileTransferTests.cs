@@ -37,10 +37,10 @@ namespace VelroRen.Tests
         [Fact]
         public void FilesDraggedOutOfThePhoneDownloadOneAfterAnotherUnderFreeNames()
         {
-            string photo = folder.Write("phone/photo.jpg", "photo");
+            string photo = folder.Write("phone/photo{v2}.jpg", "photo");
             string memo = folder.Write("phone/memo.txt", "memo");
             string target = folder.Dir("explorer") + "/";
-            File.WriteAllText(target + "photo.jpg", "older photo");
+            File.WriteAllText(target + "photo{v2}.jpg", "older photo");
             List<string> arrived = new List<string>();
             TccpLibCallbackHelper.OnReceiveSingleSuccessCallbackEvent record = (path, type) => arrived.Add(path);
             TccpLibCallbackHelper.Instance.OnReceiveSingleSuccessCallback += record;
@@ -49,7 +49,7 @@ namespace VelroRen.Tests
                 FileTransferDispatcher.Instance.Init();
                 FileTransferOutHelper.Instance.TransferStart(new List<DragEventModel.DragEvent>
                 {
-                    new DragEventModel.DragEvent(5, "jpg", "photo.jpg", null, 0, photo, "1"),
+                    new DragEventModel.DragEvent(5, "jpg", "photo{v2}.jpg", null, 0, photo, "1"),
                     new DragEventModel.DragEvent(4, "txt", "to do/memo.txt", null, 0, memo, "2"),
                 }, "com.example.files", target);
 
@@ -59,9 +59,9 @@ namespace VelroRen.Tests
             {
                 TccpLibCallbackHelper.Instance.OnReceiveSingleSuccessCallback -= record;
             }
-            Assert.Equal(new[] { target + "photo(1).jpg", target + "to do_memo.txt" }, arrived);
-            Assert.Equal("photo", File.ReadAllText(target + "photo(1).jpg"));
-            Assert.Equal("older photo", File.ReadAllText(target + "photo.jpg"));
+            Assert.Equal(new[] { target + "photo{v2}(1).jpg", target + "to do_memo.txt" }, arrived);
+            Assert.Equal("photo", File.ReadAllText(target + "photo{v2}(1).jpg"));
+            Assert.Equal("older photo", File.ReadAllText(target + "photo{v2}.jpg"));
             Assert.Equal("memo", File.ReadAllText(target + "to do_memo.txt"));
         }
     }

@@ -2,7 +2,7 @@
  * Tracks the files of one receive batch and shows their progress in one FileTransferProgressWindow,
  * opened on the UI thread at the first progress. A handler built for copying also puts the
  * finished files onto the clipboard and says so once every queued file has reached 100, since its
- * receiver never passes the finish callback on.
+ * receiver never passes the finish callback on. Both close the window once per batch.
  */
 using System;
 using System.Collections.Generic;
@@ -92,22 +92,34 @@ namespace SL.FilesTransfer
             }
         }
 
+        /// <summary>
+        /// Runs after the work already queued on the UI thread, so a receiver that queues its batch
+        /// there has queued every file first; the first run closes the window, later ones find none.
+        /// </summary>
         public void OnTransferFinish()
         {
-            Application.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (progressWindow == null)
+                {
+                    return;
+                }
                 if (copy)
                 {
                     StringCollection files = new StringCollection();
                     lock (progresses)
                     {
+                        if (progresses.Values.Any(p => p < 100))
+                        {
+                            return;
+                        }
                         files.AddRange(progresses.Keys.ToArray());
                     }
                     Clipboard.SetFileDropList(files);
                     TransferMessageBox.CopySuccessMB.Show();
                 }
-                progressWindow?.FileTransferCompleted();
-            });
+                progressWindow.FileTransferCompleted();
+            }));
         }
     }
 }
