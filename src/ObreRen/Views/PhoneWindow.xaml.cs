@@ -638,12 +638,14 @@ namespace ObreRen.Views
             Messenger.Default.Register<PhoneWindowConstant.KEY_CODE>(this, "key_event", HandleKeyEvent);
             Messenger.Default.Register<string>(this, "window_top", ToggleWindowTop);
             Messenger.Default.Register<PhoneWindowConstant.P2P_STATE>(this, "p2p_state_change", HandleP2pConnectStateChanged);
+            Messenger.Default.Register<bool>(this, "AllowPhoneWindowDragDrop", allow => RootView.AllowDrop = allow);
         }
         private void UnRegisterMessage()
         {
             Messenger.Default.Unregister<PhoneWindowConstant.KEY_CODE>(this, "key_event", HandleKeyEvent);
             Messenger.Default.Unregister<string>(this, "window_top", ToggleWindowTop);
             Messenger.Default.Unregister<PhoneWindowConstant.P2P_STATE>(this, "p2p_state_change", HandleP2pConnectStateChanged);
+            Messenger.Default.Unregister<bool>(this, "AllowPhoneWindowDragDrop");
         }
 
         private IntPtr InitPreviewHandle()
@@ -665,6 +667,8 @@ namespace ObreRen.Views
                     "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_VIDEO.ToString() + "",
                     VelroRen.App.TP_WIDTH, VelroRen.App.TP_HEIGHT,
                     0, 0, 0, handle);
+            _viewModel.port = VelroRen.App.PORT_VIDEO;
+            _viewModel.videoPtr = videoPtr;
             TccpLibHelper.Instance.SetupPreview(
                     "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_AUDIO.ToString() + "",
                     0, 0,
@@ -743,6 +747,15 @@ namespace ObreRen.Views
                 case PhoneWindowConstant.KEY_CODE.APP_SWITCH:
                     TccpLibHelper.Instance.SendAppSwitchKeyEvent(videoPtr);
                     break;
+                case PhoneWindowConstant.KEY_CODE.MINI:
+                    SystemCommands.MinimizeWindow(this);
+                    break;
+                case PhoneWindowConstant.KEY_CODE.RESTORE:
+                    SystemCommands.RestoreWindow(this);
+                    break;
+                case PhoneWindowConstant.KEY_CODE.CLOSE:
+                    OnCloseWindow();
+                    break;
             }
         }
 
@@ -761,6 +774,7 @@ namespace ObreRen.Views
         private void ToggleWindowTop(string msg)
         {
             Topmost = !Topmost;
+            _viewModel.isTopMost = Topmost;
             if (Topmost == false)
             {
                 _orientation = TccpLibConstant.SCREEN_ORIENTATION.SCREEN_ORIENTATION_LANDSCAPE;

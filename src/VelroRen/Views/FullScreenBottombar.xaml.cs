@@ -87,6 +87,13 @@ namespace VelroRen.Views
             }
         }
 
+        private void NavButton_Click(object sender, RoutedEventArgs e)
+        {
+            PhoneWindowConstant.KEY_CODE keyCode = sender == PopPhoneHome ? PhoneWindowConstant.KEY_CODE.HOME
+                : sender == PopPhoneBack ? PhoneWindowConstant.KEY_CODE.BACK : PhoneWindowConstant.KEY_CODE.APP_SWITCH;
+            Messenger.Default.Send(new KeyValuePair<PhoneWindowConstant.KEY_CODE, int>(keyCode, _viewModel.port), "key_event");
+        }
+
         private void InitCurrentSize(double scale)
         {
             double widthScale = ScreenHelper.GetWidthScale();

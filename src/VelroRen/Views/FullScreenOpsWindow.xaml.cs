@@ -1,10 +1,13 @@
 /*
  * Shows a borderless strip pinned to the screen's top-left corner, 100 units tall, as wide as
- * ScreenHelper reports, and hidden from the taskbar.
+ * ScreenHelper reports, and hidden from the taskbar. Its buttons send the window-top and key
+ * messages that the casting window answers; the strip closes itself after mini, restore or close.
  */
+using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using ObreRen.Constant.UI;
 using ObreRen.Utils;
 
 namespace VelroRen.Views
@@ -31,6 +34,19 @@ namespace VelroRen.Views
         public FullScreenOpsWindow()
         {
             InitializeComponent();
+        }
+
+        private void WindowButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == WindowTop)
+            {
+                Messenger.Default.Send(string.Empty, "window_top");
+                return;
+            }
+            PhoneWindowConstant.KEY_CODE keyCode = sender == WindowMini ? PhoneWindowConstant.KEY_CODE.MINI
+                : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
+            Messenger.Default.Send(keyCode, "key_event");
+            Close();
         }
     }
 }

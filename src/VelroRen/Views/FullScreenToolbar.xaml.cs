@@ -156,6 +156,13 @@ namespace VelroRen.Views
             PhoneWindowWinApi.SetWindowLong(windowInteropHelper.Handle, PhoneWindowWinApi.GWL_EXSTYLE, (IntPtr)PhoneWindowWinApi.WS_EX_TOOLWINDOW);
         }
 
+        private void WindowButton_Click(object sender, RoutedEventArgs e)
+        {
+            PhoneWindowConstant.KEY_CODE keyCode = sender == WindowMini ? PhoneWindowConstant.KEY_CODE.MINI
+                : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
+            Messenger.Default.Send(keyCode, "key_event");
+        }
+
         public void StateUpdate()
         {
           

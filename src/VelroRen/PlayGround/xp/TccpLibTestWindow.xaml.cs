@@ -37,7 +37,7 @@ namespace VelroRen.PlayGround.xp
                 fullScreenToolbar.Show();
 
 
-                fullScreenBottombar = new VelroRen.Views.FullScreenBottombar(true, null);
+                fullScreenBottombar = new VelroRen.Views.FullScreenBottombar(true, new ObreRen.ViewModel.PhoneWindowViewModel());
                 fullScreenBottombar.Owner = this;
                 fullScreenBottombar.Show();
             }

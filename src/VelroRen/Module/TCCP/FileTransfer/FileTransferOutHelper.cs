@@ -250,18 +250,21 @@ namespace VelroRen.Module.TCCP.FileTransfer
             Log.D("FileTransferOutHelper CancelFileTransfer");
             ClearAllTasks();
             TccpLibHelper.Instance.CancelFileTransfer();
-            foreach (Window item in Application.Current.Windows)
+            Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                if (item is FileTransferProgressWindow)
+                foreach (Window item in Application.Current.Windows)
                 {
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    if (item is FileTransferProgressWindow)
                     {
-                        item.Close();
-                    }));
+                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        {
+                            item.Close();
+                        }));
 
-                    break;
+                        break;
+                    }
                 }
-            }
+            }));
         }
     }
 }
