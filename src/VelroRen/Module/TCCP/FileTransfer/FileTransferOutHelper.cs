@@ -256,11 +256,7 @@ namespace VelroRen.Module.TCCP.FileTransfer
                 {
                     if (item is FileTransferProgressWindow)
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
-                        {
-                            item.Close();
-                        }));
-
+                        item.Close();
                         break;
                     }
                 }
