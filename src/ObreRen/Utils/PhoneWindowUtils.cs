@@ -2,7 +2,7 @@
  * Joins a cast to the windows: on the controller's CAST it connects the TCCP library to the phone,
  * opens PhoneWindow when the phone announces its video stream and AudioPhoneWindow when it
  * announces its audio, closes them on teardown or a failed connect, and hands the phone's storage
- * figures and notifications on to the controller.
+ * figures, notifications and opened hotspot on to the controller.
  */
 using System.Windows;
 using GalaSoft.MvvmLight.Ioc;
@@ -31,6 +31,13 @@ namespace ObreRen.Utils
             callbacks.OnTccpConnectSuccessCallback += () => TccpLibHelper.Instance.RequestStorageSize();
             callbacks.OnGetStorageSizeCallback += (used, total) => LocalSocketClientHelper.Instance.SendStorage(used, total);
             callbacks.OnMsgNotifyCallback += (id, title, message, time) => LocalSocketClientHelper.Instance.SendNotificationMessage(title, message, true);
+            callbacks.OnOpenApResultCallback += (ssid, password, bssid, state) =>
+            {
+                if (state == TccpLibConstant.OPEN_AP_STATE.SUCCESS)
+                {
+                    LocalSocketClientHelper.Instance.SendApSSID(ssid, password);
+                }
+            };
             callbacks.OnVideoPreviewCallback += OnVideoPreview;
             callbacks.OnAudioPlayCallback += OnAudioPlay;
             callbacks.OnTearDownCallback += OnCastClosed;

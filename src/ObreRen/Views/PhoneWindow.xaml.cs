@@ -771,6 +771,18 @@ namespace ObreRen.Views
             Messenger.Default.Send(string.Empty, "window_top");
         }
 
+        private void OpenAp_Click(object sender, RoutedEventArgs e)
+        {
+            if (OpenAp.IsChecked == true)
+            {
+                TccpLibHelper.Instance.OpenAP();
+            }
+            else
+            {
+                TccpLibHelper.Instance.CloseAP();
+            }
+        }
+
         private void ToggleWindowTop(string msg)
         {
             Topmost = !Topmost;

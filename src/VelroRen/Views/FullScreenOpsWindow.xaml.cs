@@ -2,6 +2,7 @@
  * Shows a borderless strip pinned to the screen's top-left corner, 100 units tall, as wide as
  * ScreenHelper reports, and hidden from the taskbar. Its buttons send the window-top and key
  * messages that the casting window answers; the strip closes itself after mini, restore or close.
+ * Its hotspot toggle opens or closes the phone's hotspot.
  */
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
@@ -9,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using ObreRen.Constant.UI;
 using ObreRen.Utils;
+using VelroRen.Module;
 
 namespace VelroRen.Views
 {
@@ -47,6 +49,18 @@ namespace VelroRen.Views
                 : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
             Messenger.Default.Send(keyCode, "key_event");
             Close();
+        }
+
+        private void OpenAp_Click(object sender, RoutedEventArgs e)
+        {
+            if (OpenAp.IsChecked == true)
+            {
+                TccpLibHelper.Instance.OpenAP();
+            }
+            else
+            {
+                TccpLibHelper.Instance.CloseAP();
+            }
         }
     }
 }

@@ -50,12 +50,14 @@ namespace VelroRen.Views
         private void FullScreenToolbar_Unloaded(object sender, RoutedEventArgs e)
         {
             Messenger.Default.Unregister<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
+            SocketOperations.Instance.onOpenApResultCallbackEvent -= OnOpenApResult;
         }
 
         private void FullScreenToolbar_Loaded(object sender, RoutedEventArgs e)
         {
             HideAltTab();
             Messenger.Default.Register<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
+            SocketOperations.Instance.onOpenApResultCallbackEvent += OnOpenApResult;
             WindowTop.IsEnabled = false;//根据多窗口需求，先改为只能唯一一个置顶
             LocalSocketClientHelper localSocketClientHelper = LocalSocketClientHelper.Instance;
             if (localSocketClientHelper.GetAbility("com.meldaria.network_sharing"))
@@ -161,6 +163,23 @@ namespace VelroRen.Views
             PhoneWindowConstant.KEY_CODE keyCode = sender == WindowMini ? PhoneWindowConstant.KEY_CODE.MINI
                 : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
             Messenger.Default.Send(keyCode, "key_event");
+        }
+
+        private void OpenAp_Click(object sender, RoutedEventArgs e)
+        {
+            if (OpenAp.IsChecked == true)
+            {
+                TccpLibHelper.Instance.OpenAP();
+            }
+            else
+            {
+                TccpLibHelper.Instance.CloseAP();
+            }
+        }
+
+        private void OnOpenApResult(bool state)
+        {
+            Dispatcher.Invoke(StateUpdate);
         }
 
         public void StateUpdate()
