@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using ObreRen.Utils;
 using VelroRen;
 
 namespace SL.FilesTransfer
@@ -23,6 +24,11 @@ namespace SL.FilesTransfer
         private string FilePath = System.Environment.GetEnvironmentVariable("TEMP") + "\\PhotoSharingFileTemp.Juv\\";
 
         public bool ImageDownloadComplete { get; set; }
+
+        /// <summary>
+        /// The shell opens a file by its extension, so only these are opened.
+        /// </summary>
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".webp", ".heic" };
 
         public PhotoSharingWindow()
         {
@@ -52,7 +58,7 @@ namespace SL.FilesTransfer
             try
             {
                 System.Threading.Thread.Sleep(20);
-                image.Source = GetBitmapImage(fileName);
+                image.Source = GetBitmapImage(fileName) ?? throw new IOException("not an image: " + fileName);
                 System.Windows.Forms.Clipboard.SetFileDropList(new StringCollection()
                 {
                 fileName
@@ -63,12 +69,14 @@ namespace SL.FilesTransfer
             }
             catch (IOException ex)
             {
+                Log.E("PhotoSharingWindow FileTranSuccess: {0}", ex.Message);
+                this.progressPanel.Visibility = Visibility.Collapsed;
             }
         }
 
         private BitmapImage GetBitmapImage(string imageFile)
         {
-            using (BinaryReader binaryReader = new BinaryReader((Stream)File.Open(imageFile, FileMode.Open)))
+            using (BinaryReader binaryReader = new BinaryReader((Stream)File.Open(imageFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
@@ -91,6 +99,8 @@ namespace SL.FilesTransfer
 
         public void UpdateImage(FileTransferRequestInfo requestInfo)
         {
+            if (requestInfo == null)
+                return;
             this.image.Source = DragAdorner.ConvertImage(requestInfo.contents[0].thumbnail);
 
             this.ImageDownloadComplete = false;
@@ -106,7 +116,7 @@ namespace SL.FilesTransfer
             e.Handled = true;
             try
             {
-                if (!File.Exists(this.shareImageTempFileName))
+                if (!File.Exists(this.shareImageTempFileName) || !IsImageFile(this.shareImageTempFileName))
                     return;
                 Process.Start(new ProcessStartInfo()
                 {
@@ -117,6 +127,11 @@ namespace SL.FilesTransfer
             catch
             {
             }
+        }
+
+        private static bool IsImageFile(string fileName)
+        {
+            return Array.IndexOf(ImageExtensions, Path.GetExtension(fileName).ToLowerInvariant()) >= 0;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -153,7 +168,7 @@ namespace SL.FilesTransfer
                 return;
             try
             {
-                if (!File.Exists(this.shareImageTempFileName))
+                if (!File.Exists(this.shareImageTempFileName) || !IsImageFile(this.shareImageTempFileName))
                     return;
                 Process.Start(new ProcessStartInfo()
                 {
@@ -182,7 +197,7 @@ namespace SL.FilesTransfer
         {
             try
             {
-                if (!File.Exists(this.shareImageTempFileName))
+                if (!File.Exists(this.shareImageTempFileName) || !IsImageFile(this.shareImageTempFileName))
                     return;
                 Process.Start(new ProcessStartInfo()
                 {
