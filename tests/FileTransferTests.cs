@@ -50,6 +50,8 @@ namespace VelroRen.Tests
                 FileTransferOutHelper.Instance.TransferStart(new List<DragEventModel.DragEvent>
                 {
                     new DragEventModel.DragEvent(5, "jpg", "photo{v2}.jpg", null, 0, photo, "1"),
+                    // Gone from the phone: its download fails and the queue goes on.
+                    new DragEventModel.DragEvent(4, "txt", "gone.txt", null, 0, Path.Combine(folder.Phone, "gone.txt"), "3"),
                     new DragEventModel.DragEvent(4, "txt", "to do/memo.txt", null, 0, memo, "2"),
                 }, "com.example.files", target);
 

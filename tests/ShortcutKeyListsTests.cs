@@ -35,8 +35,6 @@ namespace VelroRen.Tests
         public void DefaultsAreSavedAndReloadedFromShortcutKeyConfig()
         {
             ShortcutKeyLists keys = new ShortcutKeyLists();
-            // Mono's configuration reports a file that is not there yet, which blanks the keys.
-            keys.CreateDefault();
             Assert.Equal(9, keys.GetShortcutKeyLists().Count);
             Assert.Equal("Shift+Alt+S", Key(keys, KeyType.MIC));
             Assert.Equal("Alt+F11", Key(keys, KeyType.EnForceFullScreen));
@@ -63,6 +61,8 @@ namespace VelroRen.Tests
             ShortcutKeyLists reloaded = new ShortcutKeyLists();
             Assert.Equal("Alt+F4", Key(reloaded, KeyType.JoinMeet));
             Assert.Equal("Alt+F8", Key(reloaded, KeyType.NewMeeting));
+            // The file holds no entry for this one: it keeps its default.
+            Assert.Equal("Alt+M", Key(reloaded, KeyType.KillMeetChat));
         }
     }
 }

@@ -100,7 +100,8 @@ namespace VelroRen
             System.Security.Principal.WindowsIdentity identity = System.Security.Principal.WindowsIdentity.GetCurrent();
             System.Security.Principal.WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(identity);
 
-            bool isFirstInstance = true;
+            // Without the port and start time after MainWindow there is no controller to connect to.
+            bool isFirstInstance = e?.Args?.Length >= 3;
             if ((object)e != null)
             {
                 if (e.Args != null && e.Args.Length != 0)

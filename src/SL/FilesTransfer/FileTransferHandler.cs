@@ -29,7 +29,7 @@ namespace SL.FilesTransfer
         private readonly Dictionary<string, int> progresses = new Dictionary<string, int>();
         private FileTransferProgressWindow progressWindow;
 
-        public event Action OnClose;
+        public Action OnClose { get; set; }
 
         public FileTransferHandler(bool copy)
         {

@@ -221,8 +221,14 @@ namespace VelroRen.Module
         public async void OpenAP()
         {
             //获取蓝牙唯一标识，发送到手机校验
+            BluetoothAdapter adapter = await BluetoothAdapter.GetDefaultAsync();
+            if (adapter == null)
+            {
+                Log.E("打开热点失败，没有蓝牙适配器");
+                return;
+            }
             string blueTooth =
-                BitConverter.ToString(BluetoothUtil.GetBluetoothAddressInByte((await BluetoothAdapter.GetDefaultAsync()).BluetoothAddress));
+                BitConverter.ToString(BluetoothUtil.GetBluetoothAddressInByte(adapter.BluetoothAddress));
             Log.D("打开热点，唯一标识: {0}", blueTooth);
             _tccpLib.OpenAPProxy(blueTooth);
         }

@@ -241,7 +241,7 @@ namespace VelroRen.Views
             window.fileInfoJson = fileInfoJson;
             window.Show();
 
-            window.tempDropFilePath = System.Environment.GetEnvironmentVariable("TEMP") + Path.GetFileName(model.contents[0].name) + ".in";
+            window.tempDropFilePath = Path.Combine(System.Environment.GetEnvironmentVariable("TEMP"), Path.GetFileName(model.contents[0].name) + ".in");
             if (!File.Exists(window.tempDropFilePath))
             {
                 File.Create(window.tempDropFilePath).Close();

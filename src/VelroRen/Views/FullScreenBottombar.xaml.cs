@@ -60,7 +60,7 @@ namespace VelroRen.Views
 
         void HandleKeyEvent(KeyValuePair<PhoneWindowConstant.KEY_CODE, int> message)
         {
-            if (message.Value != _viewModel.port)
+            if (message.Value != _viewModel?.port)
                 return;
             switch (message.Key)
             {
@@ -89,6 +89,8 @@ namespace VelroRen.Views
 
         private void NavButton_Click(object sender, RoutedEventArgs e)
         {
+            if (_viewModel == null)
+                return;
             PhoneWindowConstant.KEY_CODE keyCode = sender == PopPhoneHome ? PhoneWindowConstant.KEY_CODE.HOME
                 : sender == PopPhoneBack ? PhoneWindowConstant.KEY_CODE.BACK : PhoneWindowConstant.KEY_CODE.APP_SWITCH;
             Messenger.Default.Send(new KeyValuePair<PhoneWindowConstant.KEY_CODE, int>(keyCode, _viewModel.port), "key_event");

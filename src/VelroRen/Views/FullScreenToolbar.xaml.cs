@@ -26,14 +26,14 @@ namespace VelroRen.Views
             Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
             InitCurrentSize(ScreenHelper.GetCurrentScale());
             InitViewModel(viewModel: viewModel);
-            SetTopmostResource(_viewModel.GetTopMost());
+            SetTopmostResource(_viewModel?.GetTopMost() == true);
             this.Loaded += FullScreenToolbar_Loaded;
             this.Unloaded += FullScreenToolbar_Unloaded;
             this.Activated +=FullScreenToolbar_Activated;
         }
         private void FullScreenToolbar_Activated(object sender, EventArgs e)
         {
-          Log.D("------------------_viewModel.isTopMost {0}  -------", _viewModel.GetTopMost());
+          Log.D("------------------_viewModel.isTopMost {0}  -------", _viewModel?.GetTopMost());
         }
 
         private void InitViewModel(PhoneWindowViewModel viewModel)
@@ -74,7 +74,7 @@ namespace VelroRen.Views
 
         private void ToggleWindowTop(int port)
         {
-            if (port != _viewModel.port) return;
+            if (port != _viewModel?.port) return;
             SetTopmostResource(_viewModel.GetTopMost());
         }
         void SetTopmostResource(bool IsTopmost)
@@ -120,7 +120,7 @@ namespace VelroRen.Views
                 }
             }
 
-            if (message.Value != _viewModel.port)
+            if (message.Value != _viewModel?.port)
                 return;
             switch (key)
             {

@@ -38,7 +38,7 @@ namespace VelroRen.Module.FilesTransfer
         {
             Task.Factory.StartNew(() =>
             {
-                fileTransferHandler.OnClose += () =>
+                fileTransferHandler.OnClose = () =>
                 {
                     OnClose?.Invoke();
                 };

@@ -37,7 +37,7 @@ namespace VelroRen.Module.FilesTransfer
         {
             Task.Factory.StartNew(() =>
             {
-                fileTransferHandler.OnClose += () =>
+                fileTransferHandler.OnClose = () =>
                 {
                     OnClose?.Invoke();
                 };

@@ -92,8 +92,9 @@ namespace VelroRen.Module.IPC
 
         }
         /// <summary>
-        /// Reads frames until a disconnect command clears bLoop or the client reports disconnected;
-        /// an exception inside one frame is logged and the loop goes on to read the next header.
+        /// Reads frames until a disconnect command clears bLoop, the controller closes the socket or
+        /// the client reports disconnected; an exception inside one frame is logged and the loop
+        /// goes on to read the next header.
         /// </summary>
         private void LocalSocketClientRun(object obj)
         {
@@ -115,7 +116,12 @@ namespace VelroRen.Module.IPC
                 {
                     // Each frame begins with four bytes compared against the ASCII text CAST; on a
                     // mismatch no body is read and the next four bytes are treated as a header.
+                    // Fewer than four bytes means the controller has closed the socket.
                     byte[] header = _reader.ReadBytes(4);
+                    if (header.Length < 4)
+                    {
+                        break;
+                    }
                     string strHeader = Encoding.UTF8.GetString(header);
                     if ("CAST".Equals(strHeader))
                     {
@@ -146,11 +152,14 @@ namespace VelroRen.Module.IPC
                                 break;
                             // Dispatcher.Invoke blocks this reader thread until the callback
                             // returns, so the SDK port and the two IP strings read inside it are
-                            // still consumed before the next header.
+                            // still consumed before the next header, also when the cast is skipped.
                             case LocalSocketConstant.CMD_S2C_CAST:
                                 Log.D("LocalSocketClientHelper receive CMD_S2C_CAST");
                                 App.Current.Dispatcher.Invoke(() =>
                                 {
+                                    int sdkPort = _reader.ReadInt32();
+                                    string remoteIp = _reader.ReadString();
+                                    string localIp = _reader.ReadString();
                                     // IS_CASTING is set by SendIsCasting(true), which runs before
                                     // TccpLibConnect, so a second cast command that arrives later
                                     // takes this branch.
@@ -159,9 +168,9 @@ namespace VelroRen.Module.IPC
                                         ObreRen.Utils.Log.D("already cast, skip");
                                         return;
                                     }
-                                    App.SDK_PORT = _reader.ReadInt32();
-                                    App.P2P_REMOTE_IP = _reader.ReadString();
-                                    App.P2P_LOCAL_IP = _reader.ReadString();
+                                    App.SDK_PORT = sdkPort;
+                                    App.P2P_REMOTE_IP = remoteIp;
+                                    App.P2P_LOCAL_IP = localIp;
                                     Log.D("SDK端口:" + App.SDK_PORT + "  手机P2P IP:" + App.P2P_REMOTE_IP + "  本地P2P IP端口:" + App.P2P_LOCAL_IP);
                                     SendIsCasting(true);
                                     PhoneWindowUtils.Instance.TccpLibConnect(App.SDK_PORT);
@@ -270,9 +279,9 @@ namespace VelroRen.Module.IPC
                     Log.D("LocalSocketClientRun exception {0}", e.StackTrace);
                 }
             }
-            // Reached when the socket has dropped; a disconnect command never gets here, because
-            // it has already killed the process.
-            if (_tcpClient?.Connected != true)
+            // Reached when the socket has dropped or the controller has closed it; a disconnect
+            // command never gets here, because it has already killed the process.
+            if (bLoop || _tcpClient?.Connected != true)
             {
                 App.Current.Dispatcher.Invoke(() =>
                 {

@@ -118,7 +118,11 @@ namespace VelroRen.Module.ShortcutKeyNotifications
             {
                 foreach(var item in shortcutKeyLists)
                 {
-                    item.shortcutKey = shortcutKeyConfig.GetConfig(item.typeId.ToString());
+                    string shortcutKey = shortcutKeyConfig.GetConfig(item.typeId.ToString());
+                    if (!string.IsNullOrEmpty(shortcutKey))
+                    {
+                        item.shortcutKey = shortcutKey;
+                    }
                 }
             }
         }

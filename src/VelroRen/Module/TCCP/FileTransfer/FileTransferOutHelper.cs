@@ -64,16 +64,13 @@ namespace VelroRen.Module.TCCP.FileTransfer
 
         private void Instance_OnFileFailedCallback(string path, int reason)
         {
-            if (reason == 1) //user cancel
+            //执行失败(reason 1: user cancel)-下一任务
+            Log.D("Instance_OnFileFailedCallback--SendFileTransferOutProgress-100");
+            LocalSocketClientHelper.Instance.SendFileTransferOutProgress(100);
+            Task.Delay(1000).ContinueWith(_ =>
             {
-                //执行失败-下一任务
-                Log.D("Instance_OnFileFailedCallback--SendFileTransferOutProgress-100");
-                LocalSocketClientHelper.Instance.SendFileTransferOutProgress(100);
-                Task.Delay(1000).ContinueWith(_ =>
-                {
-                    ExecuteNextTask();
-                });
-            }
+                ExecuteNextTask();
+            });
         }
 
         private void Instance_OnReceiverProgressCallback(string filename, int progress)
