@@ -130,7 +130,10 @@ namespace ObreRen.Views
                         _adjustingHeight = dy > dx;
                     }
 
-                    pos.cx = (int)(pos.cy * _aspectRatio);
+                    if (_adjustingHeight.Value)
+                        pos.cx = (int)(pos.cy * _aspectRatio);
+                    else
+                        pos.cy = (int)(pos.cx / _aspectRatio);
                     Marshal.StructureToPtr(pos, lParam, true);
 
                     handled = true;
@@ -631,6 +634,7 @@ namespace ObreRen.Views
             FormHost.SizeChanged -= FormHost_SizeChanged;
             FileSystemWatcherHelper.Instance.StopWatcher();
             UnRegisterMessage();
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
         }
 
         private void RegisterMessage()
@@ -708,7 +712,10 @@ namespace ObreRen.Views
 
         private void WindowMaxRestore_Click(object sender, RoutedEventArgs e)
         {
-            SystemCommands.MaximizeWindow(this);
+            if (WindowState == WindowState.Maximized)
+                SystemCommands.RestoreWindow(this);
+            else
+                SystemCommands.MaximizeWindow(this);
         }
 
         private void CloseWindow_Exec(object sender, ExecutedRoutedEventArgs e)
@@ -789,13 +796,11 @@ namespace ObreRen.Views
             _viewModel.isTopMost = Topmost;
             if (Topmost == false)
             {
-                _orientation = TccpLibConstant.SCREEN_ORIENTATION.SCREEN_ORIENTATION_LANDSCAPE;
                 InitCurrentSize(ScreenHelper.GetCurrentScale());
                 WindowTop.SetValue(Control.TemplateProperty, Application.Current.Resources["WindowTopNormalControlTemplate"]);
             }
             else
             {
-                _orientation = TccpLibConstant.SCREEN_ORIENTATION.SCREEN_ORIENTATION_PORTRAIT;
                 InitCurrentSize(ScreenHelper.GetCurrentScale());
                 WindowTop.SetValue(Control.TemplateProperty, Application.Current.Resources["WindowTopSelectedControlTemplate"]);
             }
@@ -934,16 +939,18 @@ namespace ObreRen.Views
 
         private void SetImageSource()
         {
-            var g1 = System.Drawing.Graphics.FromHwnd(FormHost.Child.Handle);
-            System.Drawing.Bitmap fullImg = new System.Drawing.Bitmap(FormHost.Child.Width, FormHost.Child.Height, g1);
-            System.Drawing.Graphics g2 = System.Drawing.Graphics.FromImage(fullImg);
-            IntPtr d1 = g1.GetHdc();
-            IntPtr d2 = g2.GetHdc();
-            PhoneWindowWinApi.BitBlt(d2, 0, 0, FormHost.Child.Width, FormHost.Child.Height, d1, 0, 0, 0x00CC0020 /* SRCCOPY */);
-            g1.ReleaseHdc(d1);
-            g2.ReleaseHdc(d2);
+            using (var g1 = System.Drawing.Graphics.FromHwnd(FormHost.Child.Handle))
+            using (System.Drawing.Bitmap fullImg = new System.Drawing.Bitmap(FormHost.Child.Width, FormHost.Child.Height, g1))
+            using (System.Drawing.Graphics g2 = System.Drawing.Graphics.FromImage(fullImg))
+            {
+                IntPtr d1 = g1.GetHdc();
+                IntPtr d2 = g2.GetHdc();
+                PhoneWindowWinApi.BitBlt(d2, 0, 0, FormHost.Child.Width, FormHost.Child.Height, d1, 0, 0, 0x00CC0020 /* SRCCOPY */);
+                g1.ReleaseHdc(d1);
+                g2.ReleaseHdc(d2);
 
-            ScreenShotImage.Source = BitmapUtils.BitmapToImageSource(fullImg);
+                ScreenShotImage.Source = BitmapUtils.BitmapToImageSource(fullImg);
+            }
         }
     }
 

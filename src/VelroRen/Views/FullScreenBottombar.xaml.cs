@@ -39,6 +39,7 @@ namespace VelroRen.Views
         private void FullScreenBottombar_Unloaded(object sender, RoutedEventArgs e)
         {
             Messenger.Default.Unregister<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
         }
 
         private void FullScreenBottombar_Loaded(object sender, RoutedEventArgs e)

@@ -51,6 +51,7 @@ namespace VelroRen.Views
         {
             Messenger.Default.Unregister<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
             SocketOperations.Instance.onOpenApResultCallbackEvent -= OnOpenApResult;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
         }
 
         private void FullScreenToolbar_Loaded(object sender, RoutedEventArgs e)
