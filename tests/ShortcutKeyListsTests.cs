@@ -49,7 +49,7 @@ namespace VelroRen.Tests
         }
 
         [Fact]
-        public void AClashingKeyIsWrittenButReportedAsAClash()
+        public void AClashingKeyIsRejectedAndNotWritten()
         {
             ShortcutKeyLists keys = new ShortcutKeyLists();
             Assert.True(keys.isClashKey("Ctrl+Shift+N"));
@@ -59,7 +59,7 @@ namespace VelroRen.Tests
             Assert.True(keys.WriteConfigFile(((int)KeyType.NewMeeting).ToString(), "Alt+F8"));
 
             ShortcutKeyLists reloaded = new ShortcutKeyLists();
-            Assert.Equal("Alt+F4", Key(reloaded, KeyType.JoinMeet));
+            Assert.Equal("Alt+C", Key(reloaded, KeyType.JoinMeet));
             Assert.Equal("Alt+F8", Key(reloaded, KeyType.NewMeeting));
             // The file holds no entry for this one: it keeps its default.
             Assert.Equal("Alt+M", Key(reloaded, KeyType.KillMeetChat));

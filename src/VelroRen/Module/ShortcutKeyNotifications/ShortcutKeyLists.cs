@@ -64,8 +64,9 @@ namespace VelroRen.Module.ShortcutKeyNotifications
                     }                    
                     return true;
                 }
-                catch
+                catch (System.Exception e)
                 {
+                    Log.E("ShortcutKeyConfig SetConfig Error {0}", e);
                     return false;
                 }
 
@@ -206,12 +207,11 @@ namespace VelroRen.Module.ShortcutKeyNotifications
 
         public bool WriteConfigFile(string key, string value)
         {
-            shortcutKeyConfig.SetConfig(key, value);
             if(isClashKey(value))
             {
                 return false;
             }
-            return true;
+            return shortcutKeyConfig.SetConfig(key, value);
         }
         public bool isClashKey(string value)
         {
