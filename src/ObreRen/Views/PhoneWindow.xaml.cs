@@ -76,7 +76,7 @@ namespace ObreRen.Views
             PhoneWindowWinApi.DWM_WINDOW_CORNER_PREFERENCE preference = PhoneWindowWinApi.DWM_WINDOW_CORNER_PREFERENCE.DWMWCP_DONOTROUND;
             PhoneWindowWinApi.DwmSetWindowAttribute(handle, attribute, ref preference, sizeof(uint));
             InitViewModel();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             var wScale = ScreenHelper.GetWidthScale();
             var hScale = ScreenHelper.GetHeightScale();
             double scale = ScreenHelper.GetCurrentScale() * wScale;
@@ -600,7 +600,7 @@ namespace ObreRen.Views
             }
         }
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             InitCurrentSize(ScreenHelper.GetCurrentDpiScaleByWidth(),false,false);
         }
@@ -634,7 +634,7 @@ namespace ObreRen.Views
             FormHost.SizeChanged -= FormHost_SizeChanged;
             FileSystemWatcherHelper.Instance.StopWatcher();
             UnRegisterMessage();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void RegisterMessage()

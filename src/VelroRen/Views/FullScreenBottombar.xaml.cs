@@ -25,7 +25,7 @@ namespace VelroRen.Views
         {
             InitializeComponent();
             InitViewModel(viewModel: viewModel);
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             InitCurrentSize(ScreenHelper.GetCurrentScale());
             this.Loaded += FullScreenBottombar_Loaded;
             this.Unloaded += FullScreenBottombar_Unloaded;
@@ -39,7 +39,7 @@ namespace VelroRen.Views
         private void FullScreenBottombar_Unloaded(object sender, RoutedEventArgs e)
         {
             Messenger.Default.Unregister<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void FullScreenBottombar_Loaded(object sender, RoutedEventArgs e)
@@ -107,7 +107,7 @@ namespace VelroRen.Views
             double heightScreen = System.Windows.Forms.Screen.FromHandle(windowInteropHelper.Handle).Bounds.Height * ScreenHelper.GetCurrentScale();
             Top = heightScreen - Height;
         }
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             InitCurrentSize(ScreenHelper.GetCurrentDpiScaleByWidth());
         }

@@ -23,7 +23,7 @@ namespace VelroRen.Views
         public FullScreenToolbar(bool isMainCastingWindow = true, PhoneWindowViewModel viewModel = null)
         {
             InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             InitCurrentSize(ScreenHelper.GetCurrentScale());
             InitViewModel(viewModel: viewModel);
             SetTopmostResource(_viewModel?.GetTopMost() == true);
@@ -51,7 +51,7 @@ namespace VelroRen.Views
         {
             Messenger.Default.Unregister<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
             SocketOperations.Instance.onOpenApResultCallbackEvent -= OnOpenApResult;
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         private void FullScreenToolbar_Loaded(object sender, RoutedEventArgs e)
@@ -148,7 +148,7 @@ namespace VelroRen.Views
             Top = 0;
         }
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             InitCurrentSize(ScreenHelper.GetCurrentDpiScaleByWidth());
         }
