@@ -59,8 +59,8 @@ namespace VelroRen.Views
 
         private void FileWatcherCreated(object sender, FileSystemEventArgs e)
         {
-            IsDropping = true;
             DropPath = e.FullPath;
+            IsDropping = true;
         }
 
         public void Dispose()
@@ -277,7 +277,7 @@ namespace VelroRen.Views
             {
                 mouse_event(MOUSEEVENTF_MOVE, 1, 1, 0, 0);
                 DragDrop.DoDragDrop(this, data, DragDropEffects.Move);
-                Thread.Sleep(20);
+                SpinWait.SpinUntil(() => dragWatcher.IsDropping, 500);
                 dragWatcher.Dispose();
                 layer.Remove(myAdornment);
                 window?.Close();
