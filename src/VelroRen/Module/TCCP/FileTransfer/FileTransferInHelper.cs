@@ -81,25 +81,28 @@ namespace VelroRen.Module.TCCP.FileTransfer
 
         public void TransferStart(String[] fileList, uint videoPort)
         {
-            bool startRightNow = (sendQueue.Count == 0 && !hasSendTask);
-            foreach (String fullPath in fileList)
+            lock (sendQueue)
             {
-                Log.D("----------- 入发送队列 ------------");
-                Log.D("path:{0}, port:{1}", fullPath, videoPort);
-                SendTask task = new SendTask(fullPath, videoPort);
-                TccpLibHelper.Instance.SendFile(task.path, task.videoPort, 0, 0); //sendFile无返回值，判断是否成功由native预留的回调处理
-                sendQueue.Enqueue(task);
-            }
-            if (startRightNow)
-            {
-                Log.D("无发送任务，立即开始");
-                LocalSocketClientHelper.Instance.SendFileTransferInStart(fileList.Length);
-                ExecuteSendTask();
-            }
-            else
-            {
-                Log.D("已有发送任务，等待按序执行");
-                LocalSocketClientHelper.Instance.SendFileTransferInAddNewTask(fileList.Length);
+                bool startRightNow = (sendQueue.Count == 0 && !hasSendTask);
+                foreach (String fullPath in fileList)
+                {
+                    Log.D("----------- 入发送队列 ------------");
+                    Log.D("path:{0}, port:{1}", fullPath, videoPort);
+                    SendTask task = new SendTask(fullPath, videoPort);
+                    TccpLibHelper.Instance.SendFile(task.path, task.videoPort, 0, 0); //sendFile无返回值，判断是否成功由native预留的回调处理
+                    sendQueue.Enqueue(task);
+                }
+                if (startRightNow)
+                {
+                    Log.D("无发送任务，立即开始");
+                    LocalSocketClientHelper.Instance.SendFileTransferInStart(fileList.Length);
+                    ExecuteSendTask();
+                }
+                else
+                {
+                    Log.D("已有发送任务，等待按序执行");
+                    LocalSocketClientHelper.Instance.SendFileTransferInAddNewTask(fileList.Length);
+                }
             }
         }
 
@@ -128,26 +131,32 @@ namespace VelroRen.Module.TCCP.FileTransfer
         /// </summary>
         private void ExecuteNextTask()
         {
-            if (ExecuteSendTask())
+            lock (sendQueue)
             {
-                Log.D("执行下一个发送任务");
-                LocalSocketClientHelper.Instance.SendFileTransferInNewRound();
+                if (ExecuteSendTask())
+                {
+                    Log.D("执行下一个发送任务");
+                    LocalSocketClientHelper.Instance.SendFileTransferInNewRound();
 
-            }
-            else
-            {
-                Log.D("已经没有发送任务");
-                LocalSocketClientHelper.Instance.SendFileTransferInFinish();
-                hasSendTask = false;
+                }
+                else
+                {
+                    Log.D("已经没有发送任务");
+                    LocalSocketClientHelper.Instance.SendFileTransferInFinish();
+                    hasSendTask = false;
+                }
             }
         }
 
         public void ClearAllTasks()
         {
-            Log.D("清除所有发送任务");
-            hasSendTask = false;
-            sendQueue.Clear();
-            LocalSocketClientHelper.Instance.SendFileTransferInFinish();
+            lock (sendQueue)
+            {
+                Log.D("清除所有发送任务");
+                hasSendTask = false;
+                sendQueue.Clear();
+                LocalSocketClientHelper.Instance.SendFileTransferInFinish();
+            }
         }
 
         private void ThreadMethod(object state)

@@ -103,24 +103,27 @@ namespace VelroRen.Module.TCCP.FileTransfer
 
         public void TransferStart(List<DragEventModel.DragEvent> fileList, String packageName, String saveDir)
         {
-            bool startRightNow = (downLoadQueue.Count == 0 && !hasDownloadTask);
-            foreach (DragEventModel.DragEvent dragEvent in fileList)
+            lock (downLoadQueue)
             {
-                Log.D("----------- 入下载队列 ------------");
-                Log.D("uri:{0}, name:{1}, format:{2}, type:{3}, packagename:{4}, savePath:{5} ,id: {6}", dragEvent.uri, dragEvent.name, dragEvent.format, dragEvent.type, packageName, saveDir, dragEvent.id);
-                DownloadTask task = new DownloadTask(dragEvent.uri, dragEvent.name, dragEvent.format, dragEvent.type, packageName, saveDir, dragEvent.id);
-                downLoadQueue.Enqueue(task);
-            }
-            if (startRightNow)
-            {
-                Log.D("无下载任务，立即开始");
-                LocalSocketClientHelper.Instance.SendFileTransferOutStart(fileList.Count);
-                ExecuteDownloadTask();
-            }
-            else
-            {
-                Log.D("已有下载任务，等待按序执行");
-                LocalSocketClientHelper.Instance.SendFileTransferOutAddNewTask(fileList.Count);
+                bool startRightNow = (downLoadQueue.Count == 0 && !hasDownloadTask);
+                foreach (DragEventModel.DragEvent dragEvent in fileList)
+                {
+                    Log.D("----------- 入下载队列 ------------");
+                    Log.D("uri:{0}, name:{1}, format:{2}, type:{3}, packagename:{4}, savePath:{5} ,id: {6}", dragEvent.uri, dragEvent.name, dragEvent.format, dragEvent.type, packageName, saveDir, dragEvent.id);
+                    DownloadTask task = new DownloadTask(dragEvent.uri, dragEvent.name, dragEvent.format, dragEvent.type, packageName, saveDir, dragEvent.id);
+                    downLoadQueue.Enqueue(task);
+                }
+                if (startRightNow)
+                {
+                    Log.D("无下载任务，立即开始");
+                    LocalSocketClientHelper.Instance.SendFileTransferOutStart(fileList.Count);
+                    ExecuteDownloadTask();
+                }
+                else
+                {
+                    Log.D("已有下载任务，等待按序执行");
+                    LocalSocketClientHelper.Instance.SendFileTransferOutAddNewTask(fileList.Count);
+                }
             }
         }
 
@@ -196,25 +199,31 @@ namespace VelroRen.Module.TCCP.FileTransfer
         /// </summary>
         private void ExecuteNextTask()
         {
-            if (ExecuteDownloadTask())
+            lock (downLoadQueue)
             {
-                Log.D("执行下一个下载任务");
-                LocalSocketClientHelper.Instance.SendFileTransferOutNewRound();
-            }
-            else
-            {
-                Log.D("已经没有下载任务");
-                LocalSocketClientHelper.Instance.SendFileTransferOutFinish();
-                hasDownloadTask = false;
+                if (ExecuteDownloadTask())
+                {
+                    Log.D("执行下一个下载任务");
+                    LocalSocketClientHelper.Instance.SendFileTransferOutNewRound();
+                }
+                else
+                {
+                    Log.D("已经没有下载任务");
+                    LocalSocketClientHelper.Instance.SendFileTransferOutFinish();
+                    hasDownloadTask = false;
+                }
             }
         }
 
         public void ClearAllTasks()
         {
-            Log.D("清除所有下载任务");
-            hasDownloadTask = false;
-            downLoadQueue.Clear();
-            LocalSocketClientHelper.Instance.SendFileTransferOutFinish();
+            lock (downLoadQueue)
+            {
+                Log.D("清除所有下载任务");
+                hasDownloadTask = false;
+                downLoadQueue.Clear();
+                LocalSocketClientHelper.Instance.SendFileTransferOutFinish();
+            }
         }
 
         private void ThreadMethod(object state)
