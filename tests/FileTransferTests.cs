@@ -10,7 +10,7 @@ using Xunit;
 namespace VelroRen.Tests
 {
     /// <summary>
-    /// Jobs 4 and 5: files moved between this PC and the phone through the TCCP stand-in.
+    /// Files moved between this PC and the phone through the TCCP stand-in.
     /// </summary>
     public class FileTransferTests : IDisposable
     {

@@ -8,7 +8,7 @@ using KeyType = VelroRen.Module.ShortcutKeyNotifications.ShortcutKeyNotification
 namespace VelroRen.Tests
 {
     /// <summary>
-    /// Job 8: the shortcut keys, kept in ShortcutKey.config in the working folder.
+    /// The shortcut keys, kept in ShortcutKey.config in the working folder.
     /// </summary>
     public class ShortcutKeyListsTests : IDisposable
     {

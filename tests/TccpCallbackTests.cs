@@ -11,7 +11,7 @@ using Xunit;
 namespace VelroRen.Tests
 {
     /// <summary>
-    /// Job 9: the library's answers reach the callback helper's events, with their codes mapped.
+    /// The library's answers reach the callback helper's events, with their codes mapped.
     /// </summary>
     public class TccpCallbackTests : IDisposable
     {
