@@ -68,8 +68,7 @@ namespace VelroRen
         public static ulong GetCtx()
         {
 
-            ulong t = ctx++;
-            return t;
+            return ctx++;
         }
 
         public static string UserName = "";
@@ -102,7 +101,7 @@ namespace VelroRen
 
             // Without the port and start time after MainWindow there is no controller to connect to.
             bool isFirstInstance = e?.Args?.Length >= 3;
-            if ((object)e != null)
+            if (e != null)
             {
                 if (e.Args != null && e.Args.Length != 0)
                 {

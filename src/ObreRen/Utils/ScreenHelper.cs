@@ -5,12 +5,11 @@ namespace ObreRen.Utils
 {
     /// <summary>
     /// Primary-screen figures for laying out the windows: sizes in pixels, the DIPs per pixel, and
-    /// the screen against the 1920 x 1080 design size that the BASIC* constants were laid out for.
+    /// the screen against the 1920-pixel design width that the BASIC* constants were laid out for.
     /// </summary>
     public static class ScreenHelper
     {
         private const double DESIGN_WIDTH = 1920;
-        private const double DESIGN_HEIGHT = 1080;
 
         private static double currentScale = 1;
 
@@ -37,11 +36,6 @@ namespace ObreRen.Utils
         public static double GetWidthScale()
         {
             return GetScreenWidth() / DESIGN_WIDTH;
-        }
-
-        public static double GetHeightScale()
-        {
-            return GetScreenHeight() / DESIGN_HEIGHT;
         }
 
         /// <summary>

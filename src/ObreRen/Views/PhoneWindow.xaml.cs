@@ -78,7 +78,6 @@ namespace ObreRen.Views
             InitViewModel();
             Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             var wScale = ScreenHelper.GetWidthScale();
-            var hScale = ScreenHelper.GetHeightScale();
             double scale = ScreenHelper.GetCurrentScale() * wScale;
             Height = PhoneWindow.BASICHEIGHT * scale;
             SourceInitialized += PhoneWindow_SourceInitialized;
@@ -180,8 +179,7 @@ namespace ObreRen.Views
             else
             {
                 Log.D("ShowCapture 333");
-                var isDismissOk = DismissCapture();
-                if (isDismissOk)
+                if (DismissCapture())
                 {
                     InitCurrentSize(ScreenHelper.GetCurrentScale(),false);
                 }
@@ -225,7 +223,6 @@ namespace ObreRen.Views
         {
             Log.DTccp("InitCurrentSize");
             var wScale = ScreenHelper.GetWidthScale();
-            var hScale = ScreenHelper.GetHeightScale();
             double scaleFactor = scale * wScale;
 
             switch (_orientation)
@@ -276,7 +273,7 @@ namespace ObreRen.Views
             RootView.Width = formWidth;
 
             ToolBar.Width = formWidth;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR / (double)BASICWIDTH_TOOLBAR * ToolBar.Width;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR / BASICWIDTH_TOOLBAR * ToolBar.Width;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -310,7 +307,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = formWidth;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM / (double)BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM / BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -332,7 +329,7 @@ namespace ObreRen.Views
             var curWidth = Width;
 
             ToolBar.Width = curWidth;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR / (double)BASICWIDTH_TOOLBAR * ToolBar.Width;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR / BASICWIDTH_TOOLBAR * ToolBar.Width;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -358,7 +355,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = curWidth;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM / (double)BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM / BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -383,7 +380,7 @@ namespace ObreRen.Views
             RootView.Width = curWidth;
 
             ToolBar.Width = curWidth;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR / (double)BASICWIDTH_TOOLBAR * ToolBar.Width;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR / BASICWIDTH_TOOLBAR * ToolBar.Width;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -417,7 +414,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = curWidth;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM / (double)BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM / BASICWIDTH_NAV_BOTTOM * NavBottom.Width;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -445,7 +442,7 @@ namespace ObreRen.Views
             RootView.Width = formHeight;
 
             ToolBar.Width = formHeight;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR * scaleFactor;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR * scaleFactor;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -479,7 +476,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = formHeight;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM * scaleFactor;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM * scaleFactor;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -499,7 +496,7 @@ namespace ObreRen.Views
         {
             Log.DTccp($"InnerInitCurrentSizeLandscapeOnlyToolbar");
             ToolBar.Width = Width;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR * scaleFactor;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR * scaleFactor;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -524,7 +521,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = Width;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM * scaleFactor;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM * scaleFactor;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -550,7 +547,7 @@ namespace ObreRen.Views
             RootView.Width = curWidth;
 
             ToolBar.Width = curWidth;
-            ToolBar.Height = (double)BASICHEIGHT_TOOLBAR * scaleFactor;
+            ToolBar.Height = BASICHEIGHT_TOOLBAR * scaleFactor;
 
             ImageAp.Width = 30 * scaleFactor;
             ImageAp.Height = 30 * scaleFactor;
@@ -584,7 +581,7 @@ namespace ObreRen.Views
             if (_showNavBottom)
             {
                 NavBottom.Width = curWidth;
-                NavBottom.Height = (double)BASICHEIGHT_NAV_BOTTOM * scaleFactor;
+                NavBottom.Height = BASICHEIGHT_NAV_BOTTOM * scaleFactor;
                 NavBottom.Margin = new Thickness(0, ToolBar.Height + FormHost.Height, 0, 0);
 
                 PhoneRecent.Width = 28 * scaleFactor;
@@ -668,13 +665,13 @@ namespace ObreRen.Views
         private void SetupPreview(IntPtr handle)
         {
             videoPtr = TccpLibHelper.Instance.SetupPreview(
-                    "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_VIDEO.ToString() + "",
+                    "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_VIDEO,
                     VelroRen.App.TP_WIDTH, VelroRen.App.TP_HEIGHT,
                     0, 0, 0, handle);
             _viewModel.port = VelroRen.App.PORT_VIDEO;
             _viewModel.videoPtr = videoPtr;
             TccpLibHelper.Instance.SetupPreview(
-                    "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_AUDIO.ToString() + "",
+                    "ws://" + VelroRen.App.P2P_REMOTE_IP + ":" + VelroRen.App.PORT_AUDIO,
                     0, 0,
                     44100, 2, 16, handle);
             SendOrientationCmd(_orientation);

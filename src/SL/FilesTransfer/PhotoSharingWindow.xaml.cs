@@ -64,7 +64,7 @@ namespace SL.FilesTransfer
                 fileName
                 });
                 this.ImageDownloadComplete = true;
-                this.PropertyChanged?.Invoke((object)this, new PropertyChangedEventArgs("ImageDownloadComplete"));
+                this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ImageDownloadComplete"));
                 this.progressPanel.Visibility = Visibility.Collapsed;
             }
             catch (IOException ex)
@@ -76,7 +76,7 @@ namespace SL.FilesTransfer
 
         private BitmapImage GetBitmapImage(string imageFile)
         {
-            using (BinaryReader binaryReader = new BinaryReader((Stream)File.Open(imageFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            using (BinaryReader binaryReader = new BinaryReader(File.Open(imageFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 try
                 {
@@ -86,7 +86,7 @@ namespace SL.FilesTransfer
                     BitmapImage bitmapImage = new BitmapImage();
                     bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                     bitmapImage.BeginInit();
-                    bitmapImage.StreamSource = (Stream)new MemoryStream(numArray);
+                    bitmapImage.StreamSource = new MemoryStream(numArray);
                     bitmapImage.EndInit();
                     return bitmapImage;
                 }
@@ -94,7 +94,7 @@ namespace SL.FilesTransfer
                 {
                 }
             }
-            return (BitmapImage)null;
+            return null;
         }
 
         public void UpdateImage(FileTransferRequestInfo requestInfo)
@@ -108,7 +108,7 @@ namespace SL.FilesTransfer
             name = name.Substring(name.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             this.shareImageTempFileName = this.FilePath + name;
             this.originalName = name;
-            this.PropertyChanged?.Invoke((object)this, new PropertyChangedEventArgs("ImageDownloadComplete"));
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ImageDownloadComplete"));
         }
 
         private void TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -190,7 +190,7 @@ namespace SL.FilesTransfer
 
         public void UpdateTransferFile()
         {
-            this.UpdateImage((FileTransferRequestInfo)null);
+            this.UpdateImage(null);
         }
 
         private void Button_Click_2(object sender, RoutedEventArgs e)

@@ -236,7 +236,7 @@ namespace VelroRen.Module
                     sc = TccpLibConstant.SCREEN_ORIENTATION.SCREEN_ORIENTATION_REVERSE_PORTRAIT;
                     break;
             }
-            OnRotateScreenCallback?.Invoke(id, sc, rotationWindow == 1 ? true : false);
+            OnRotateScreenCallback?.Invoke(id, sc, rotationWindow == 1);
         }
 
         private void SetOnToggleDisplayStatus()

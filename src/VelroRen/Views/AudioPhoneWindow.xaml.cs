@@ -48,7 +48,7 @@ namespace VelroRen.Views
         private void AudioPhoneWindow_Closed(object sender, System.EventArgs e)
         {
             Log.ETccp($"----- 关闭 audio port:{App.PORT_AUDIO}");
-            TccpLibHelper.Instance.NotifyStreamClosed((uint)(App.PORT_AUDIO));
+            TccpLibHelper.Instance.NotifyStreamClosed((uint)App.PORT_AUDIO);
         }
 
         /// <summary>
@@ -96,7 +96,6 @@ namespace VelroRen.Views
         private System.IntPtr InitPreviewHandle()
         {
             // Forms里用的时候要记住清理
-            var winformTag = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             Log.E($"AudioPhoneWindow InitPreviewHandle");
 
             var pictureBox = new PictureBox()

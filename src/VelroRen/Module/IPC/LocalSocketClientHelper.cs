@@ -568,7 +568,6 @@ namespace VelroRen.Module.IPC
             }
             catch (Exception e)
             {
-                bool connected = _tcpClient.Connected;
                 Log.E("SendIsCasting exception: {0}", e.StackTrace);
             }
         }

@@ -117,7 +117,7 @@ namespace VelroRen.Module.TCCP.FileTransfer
             else
             {
                 hasSendTask = true;
-                SendTask task = sendQueue.Dequeue();
+                sendQueue.Dequeue();
                 if (TIMEOUT_SKIP)
                 {
                     StartTimer();
