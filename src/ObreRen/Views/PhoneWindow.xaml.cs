@@ -263,7 +263,7 @@ namespace ObreRen.Views
         private void InnerInitCurrentSizePortrait(double scaleFactor)
         {
             Log.DTccp($"InnerInitCurrentSizePortrait scalFactor:{scaleFactor}");
-            double formHeight = _showNavBottom ? PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor : PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor + 48 * scaleFactor;
+            double formHeight = _showNavBottom ? PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor : PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor + PhoneWindow.BASICHEIGHT_NAV_BOTTOM * scaleFactor;
             double formWidth = (double)VelroRen.App.TP_WIDTH / VelroRen.App.TP_HEIGHT * formHeight;
 
             Height = formHeight;
@@ -434,7 +434,7 @@ namespace ObreRen.Views
         {
             Log.DTccp($"InnerInitCurrentSize Landscape");
 
-            double formHeight = _showNavBottom ? PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor : PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor + 48 * scaleFactor;
+            double formHeight = _showNavBottom ? PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor : PhoneWindow.BASICHEIGHT_VIDEO_FORM * scaleFactor + PhoneWindow.BASICHEIGHT_NAV_BOTTOM * scaleFactor;
             double formWidth = (double)VelroRen.App.TP_WIDTH / VelroRen.App.TP_HEIGHT * formHeight;
             Height = PhoneWindow.BASICHEIGHT_TOOLBAR * scaleFactor + formWidth + (_showNavBottom ? PhoneWindow.BASICHEIGHT_NAV_BOTTOM * scaleFactor : 0);
             Width = formHeight;

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using ObreRen.Constant.UI;
+using ObreRen.Module.TCCP.Models;
 using ObreRen.Utils;
 using ObreRen.ViewModel;
 using VelroRen.Module;
@@ -60,8 +61,7 @@ namespace VelroRen.Views
             Messenger.Default.Register<KeyValuePair<PhoneWindowConstant.KEY_CODE, int>>(this, "key_event", HandleKeyEvent);
             SocketOperations.Instance.onOpenApResultCallbackEvent += OnOpenApResult;
             WindowTop.IsEnabled = false;//根据多窗口需求，先改为只能唯一一个置顶
-            LocalSocketClientHelper localSocketClientHelper = LocalSocketClientHelper.Instance;
-            if (localSocketClientHelper.GetAbility("com.meldaria.network_sharing"))
+            if (LocalSocketClientHelper.Instance.GetAbility(TccpExAbilityModel.NETWORK_SHARING))
             {
                 ImageAp.Visibility = Visibility.Visible;
                 OpenAp.Visibility = Visibility.Visible;
