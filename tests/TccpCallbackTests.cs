@@ -30,12 +30,12 @@ namespace VelroRen.Tests
             TccpLibCallbackHelper.OnTccpConnectSuccessCallbackEvent connected = () => events.Add("connected");
             TccpLibCallbackHelper.OnVideoPreviewCallbackEvent video = (port, eventPort, width, height, type, rotation, extra, navMode) => events.Add($"video {port} {width}x{height} {navMode}");
             TccpLibCallbackHelper.OnAudioPlayCallbackEvent audio = port => events.Add($"audio {port}");
-            TccpLibCallbackHelper.SetOnStopPlayCallbackCallbackEvent stopped = port => events.Add($"stopped {port}");
+            TccpLibCallbackHelper.OnStopPlayCallbackEvent stopped = port => events.Add($"stopped {port}");
             TccpLibCallbackHelper.OnTearDownCallbackEvent tornDown = () => events.Add("torn down");
             helper.OnTccpConnectSuccessCallback += connected;
             helper.OnVideoPreviewCallback += video;
             helper.OnAudioPlayCallback += audio;
-            helper.OnStopPlayCallbackCallbackEven += stopped;
+            helper.OnStopPlayCallback += stopped;
             helper.OnTearDownCallback += tornDown;
             try
             {
@@ -49,7 +49,7 @@ namespace VelroRen.Tests
                 helper.OnTccpConnectSuccessCallback -= connected;
                 helper.OnVideoPreviewCallback -= video;
                 helper.OnAudioPlayCallback -= audio;
-                helper.OnStopPlayCallbackCallbackEven -= stopped;
+                helper.OnStopPlayCallback -= stopped;
                 helper.OnTearDownCallback -= tornDown;
             }
             Assert.Equal(new[] { "connected", "video 9453 1080x2400 EMBBED", "audio 9454", "video 9453 1080x2400 EMBBED", "stopped 9453", "torn down" }, events);

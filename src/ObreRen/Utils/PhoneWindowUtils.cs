@@ -42,7 +42,7 @@ namespace ObreRen.Utils
             callbacks.OnAudioPlayCallback += OnAudioPlay;
             callbacks.OnTearDownCallback += OnCastClosed;
             callbacks.OnTccpConnectFailCallback += OnCastClosed;
-            callbacks.OnStopPlayCallbackCallbackEven += port =>
+            callbacks.OnStopPlayCallback += port =>
             {
                 if (port == App.PORT_VIDEO)
                 {

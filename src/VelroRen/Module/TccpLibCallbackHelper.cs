@@ -128,8 +128,8 @@ namespace VelroRen.Module
 
         public delegate void SetOnFileTransferCancelCallbackEvent(Int32 type);
 
-        public event SetOnStopPlayCallbackCallbackEvent OnStopPlayCallbackCallbackEven;
-        public delegate void SetOnStopPlayCallbackCallbackEvent(int port);
+        public event OnStopPlayCallbackEvent OnStopPlayCallback;
+        public delegate void OnStopPlayCallbackEvent(int port);
 
         public event OnRunningContentChangedEvent OnRunningContentChangedEventCallback;
         public delegate void OnRunningContentChangedEvent(int port, string appName, string packageName, string iconBase64, bool canReparent, int appType);
@@ -333,7 +333,7 @@ namespace VelroRen.Module
         private void StopPlayCb(int port)
         {
             Log.DTccp($"StopPlayCb port:{port}");
-            OnStopPlayCallbackCallbackEven?.Invoke(port);
+            OnStopPlayCallback?.Invoke(port);
         }
 
         private void RunningContentChangedCb(int port, string appName, string packageName, string iconBase64, bool canReparent, int appType)
