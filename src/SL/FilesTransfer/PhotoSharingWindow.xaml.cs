@@ -134,12 +134,12 @@ namespace SL.FilesTransfer
             return Array.IndexOf(ImageExtensions, Path.GetExtension(fileName).ToLowerInvariant()) >= 0;
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             if (!File.Exists(this.shareImageTempFileName))
                 return;
@@ -193,7 +193,7 @@ namespace SL.FilesTransfer
             this.UpdateImage(null);
         }
 
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void OpenButton_Click(object sender, RoutedEventArgs e)
         {
             try
             {

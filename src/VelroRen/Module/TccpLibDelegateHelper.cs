@@ -12,7 +12,7 @@ namespace VelroRen.Module
         private TccpLib _tccpLib;
         private OnDragEventCallback dragCb;
 
-        public void callback01(String dragInfo, String packageName)
+        public void DragEventCb(String dragInfo, String packageName)
         {
             System.Windows.MessageBox.Show(dragInfo + "," + packageName);
             Log.D("dragInfo!!!!!: {0}, packageName: {1}", dragInfo, packageName);
