@@ -42,7 +42,7 @@ namespace VelroRen
         /// <summary>
         /// 键盘锁定解锁状态（0：解锁状态，1：锁定状态），TECNO手机才生效
         /// </summary>
-        public static int isDisPlayLock = 1;
+        public static int isDisplayLock = 1;
 
         public static bool isShowingScreenHint = false;
 
@@ -118,7 +118,7 @@ namespace VelroRen
                 return;
             }
 
-            RegistExceptionCatcher();
+            RegisterExceptionCatcher();
 
             string[] args = e.Args;
             IPC_PORT = Int32.Parse(args[1]);
@@ -135,7 +135,7 @@ namespace VelroRen
         /// <summary>
         /// 注册一些异常处理代码，以防止程序crash
         /// </summary>
-        private void RegistExceptionCatcher()
+        private void RegisterExceptionCatcher()
         {
             // 在 UI 线程上发生未经处理的异常时调用的事件
             Application.Current.DispatcherUnhandledException += Application_DispatcherUnhandledException;

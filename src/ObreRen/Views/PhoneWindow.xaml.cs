@@ -141,7 +141,7 @@ namespace ObreRen.Views
                     Log.D("EXITSIZEMOVE 结束缩放");
                     _adjustingHeight = null;
                     InitCurrentSize(ScreenHelper.GetCurrentScale(),true,false);
-                    UpdatePrevieSize();
+                    UpdatePreviewSize();
                     DismissCapture();
                     lastx = -1;
                     lasty = -1;
@@ -185,13 +185,13 @@ namespace ObreRen.Views
                 }
             }
 
-            UpdatePrevieSize();
+            UpdatePreviewSize();
         }
 
 
-        private void UpdatePrevieSize()
+        private void UpdatePreviewSize()
         {
-            Log.D($"UpdataPrevieSize!!!");
+            Log.D($"UpdatePreviewSize!!!");
             if (videoPtr != IntPtr.Zero)
             {
                 TccpLibHelper.Instance.UpdateSziePreview(videoPtr);
@@ -847,7 +847,7 @@ namespace ObreRen.Views
         private void FormHost_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             Log.DTccp($"FormHost_SizeChanged");
-            UpdatePrevieSize();
+            UpdatePreviewSize();
         }
 
 

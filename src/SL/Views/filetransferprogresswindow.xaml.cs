@@ -46,8 +46,8 @@ namespace SL.Views
             });
         }
 
-        public delegate void UserCancleEvent();
-        public event UserCancleEvent OnUserCancleEventCallback;
+        public delegate void UserCancelEvent();
+        public event UserCancelEvent OnUserCancelEventCallback;
 
         private void Window_MouseDown(object sender, MouseButtonEventArgs e)
         {
@@ -96,7 +96,7 @@ namespace SL.Views
             // window.
             VelroRen.Module.TccpLibHelper.Instance.CancelFileTransfer();
             VelroRen.Module.TCCP.FileTransfer.FileTransferOutHelper.Instance.ClearAllTasks();
-            OnUserCancleEventCallback?.Invoke();
+            OnUserCancelEventCallback?.Invoke();
             Close();
         }
     }

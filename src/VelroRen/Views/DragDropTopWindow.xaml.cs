@@ -21,17 +21,17 @@ namespace VelroRen.Views
     {
         public bool IsDropping { get; private set; }
         public string DropPath { get; set; }
-        public string DradSourceFullName { get; private set; }
+        public string DragSourceFullName { get; private set; }
         private List<FileSystemWatcher> fileSystemWatchers;
-        public void Start(string dradSourceName)
+        public void Start(string dragSourceName)
         {
-            dradSourceName = Path.GetFileName(dradSourceName);
-            DradSourceFullName = Path.GetTempPath() + dradSourceName;
-            if (!File.Exists(DradSourceFullName))
+            dragSourceName = Path.GetFileName(dragSourceName);
+            DragSourceFullName = Path.GetTempPath() + dragSourceName;
+            if (!File.Exists(DragSourceFullName))
             {
-                File.Create(DradSourceFullName).Close();
+                File.Create(DragSourceFullName).Close();
             }
-            FileInfo info = new FileInfo(DradSourceFullName);
+            FileInfo info = new FileInfo(DragSourceFullName);
             if (info.Exists)
             {
                 info.Attributes = FileAttributes.Hidden;
@@ -46,7 +46,7 @@ namespace VelroRen.Views
                 if (Directory.Exists(driver))
                 {
                     FileSystemWatcher watcher = new FileSystemWatcher();
-                    watcher.Filter = dradSourceName;
+                    watcher.Filter = dragSourceName;
                     watcher.NotifyFilter = NotifyFilters.FileName;
                     watcher.Created += FileWatcherCreated;
                     watcher.IncludeSubdirectories = true;
@@ -75,7 +75,7 @@ namespace VelroRen.Views
             fileSystemWatchers.Clear();
             fileSystemWatchers = null;
             TryDeleteFile(DropPath);
-            TryDeleteFile(DradSourceFullName);
+            TryDeleteFile(DragSourceFullName);
         }
 
         private void TryDeleteFile(string fileName)
@@ -116,9 +116,9 @@ namespace VelroRen.Views
                 Y = (int)y;
             }
 
-            public Point GetPoint(double xOffset = 0, double yOffet = 0)
+            public Point GetPoint(double xOffset = 0, double yOffset = 0)
             {
-                return new Point(X + xOffset, Y + yOffet);
+                return new Point(X + xOffset, Y + yOffset);
             }
 
             public Point GetPoint(Point offset)
@@ -269,7 +269,7 @@ namespace VelroRen.Views
             DataObject data = new DataObject();
             DragWatcher dragWatcher = new DragWatcher();
             dragWatcher.Start(model.contents[0].name + ".temp");
-            string[] paths = { dragWatcher.DradSourceFullName };
+            string[] paths = { dragWatcher.DragSourceFullName };
             string targetPath = "";
             data.SetData(DataFormats.FileDrop, paths);
             DragDrop.AddGiveFeedbackHandler(this, DragDropTopWindow_PreviewGiveFeedback);

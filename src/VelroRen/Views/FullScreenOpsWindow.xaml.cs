@@ -46,7 +46,7 @@ namespace VelroRen.Views
                 return;
             }
             PhoneWindowConstant.KEY_CODE keyCode = sender == WindowMini ? PhoneWindowConstant.KEY_CODE.MINI
-                : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
+                : sender == WindowRestore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
             Messenger.Default.Send(keyCode, "key_event");
             Close();
         }

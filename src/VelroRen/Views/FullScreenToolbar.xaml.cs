@@ -162,7 +162,7 @@ namespace VelroRen.Views
         private void WindowButton_Click(object sender, RoutedEventArgs e)
         {
             PhoneWindowConstant.KEY_CODE keyCode = sender == WindowMini ? PhoneWindowConstant.KEY_CODE.MINI
-                : sender == WindowRetore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
+                : sender == WindowRestore ? PhoneWindowConstant.KEY_CODE.RESTORE : PhoneWindowConstant.KEY_CODE.CLOSE;
             Messenger.Default.Send(keyCode, "key_event");
         }
 

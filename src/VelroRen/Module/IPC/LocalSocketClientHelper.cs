@@ -216,22 +216,22 @@ namespace VelroRen.Module.IPC
                                     Log.D("isDisplayLock{0}", isDisplayLock.ToString());
                                     if (isDisplayLock)
                                     {
-                                        App.isDisPlayLock = 0;
+                                        App.isDisplayLock = 0;
                                     }
                                     else
                                     {
-                                        App.isDisPlayLock = 1;
+                                        App.isDisplayLock = 1;
                                     }
                                     break;
                                 }
-                            // Stores the value and forwards it; SetSceenState turns 0 into a
+                            // Stores the value and forwards it; SetScreenState turns 0 into a
                             // paused display and any other value into a resumed one, e.g. 0 gives
                             // pause true and 1 gives pause false.
                             case LocalSocketConstant.CMD_60001_DISPLAY_LOCK:
                                 {
                                     Log.D("DISPLAY_LOCK");
-                                    App.isDisPlayLock = _reader.ReadInt32();
-                                    SocketOperations.Instance.SetSceenState(App.isDisPlayLock);
+                                    App.isDisplayLock = _reader.ReadInt32();
+                                    SocketOperations.Instance.SetScreenState(App.isDisplayLock);
                                     break;
                                 }
                             // Forwarded without being stored; the same 0/1 mapping applies, but

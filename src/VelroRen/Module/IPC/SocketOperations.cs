@@ -46,14 +46,14 @@ namespace VelroRen.Module.IPC
         public delegate void OnOpenApResultCallbackEvent(bool state);
 
         //熄屏或解除熄屏回调
-        public void SetSceenState(int sceenState)
+        public void SetScreenState(int displayLockState)
         {
             // A 0 state gives pause true, and 1 or any other value gives pause false; when the
             // ability is absent no event is raised at all.
             if (LocalSocketClientHelper.Instance.GetAbility("com.meldaria.screen_control"))
             {
                 bool screenState = false;
-                if (sceenState == 0)
+                if (displayLockState == 0)
                 {
                     screenState = true;
                 }
@@ -64,7 +64,7 @@ namespace VelroRen.Module.IPC
         //安全模式开启或关闭回调
         public void SetSecureState(int secureState)
         {
-            // Same mapping and ability check as SetSceenState, reported with the power reason
+            // Same mapping and ability check as SetScreenState, reported with the power reason
             // instead of the user reason.
             if (LocalSocketClientHelper.Instance.GetAbility("com.meldaria.screen_control"))
             {
